@@ -27,13 +27,13 @@ namespace NLogExtend
  
         protected override void Write(LogEventInfo logEvent)
         {
-            // Rendering and list changes run later on the dispatcher thread, keeping collection
-            // changes off logging threads.
+            // Rendering runs on the logging thread for its thread values; list changes run later on
+            // the dispatcher, keeping them off logging threads.
+            var message = Layout.Render(logEvent);
             dispatcher.BeginInvoke(
                 System.Windows.Threading.DispatcherPriority.Normal,
                 new System.Action(() =>
                 {
-                    var message = Layout.Render(logEvent);
                     this.Logs.Add(message);
  
                     // With a capacity of 3, the fourth message drops the oldest.

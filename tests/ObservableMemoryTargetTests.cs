@@ -11,12 +11,12 @@ namespace NLogExtend.Tests
     {
         // Capacity 0 keeps every message (Capture); capacity 3 keeps the newest three (Bound).
         [Theory]
-        [InlineData(0, "Info:a Info:b Info:c Info:d")]
-        [InlineData(3, "Info:b Info:c Info:d")]
+        [InlineData(0, "w:a w:b w:c w:d")]
+        [InlineData(3, "w:b w:c w:d")]
         public void AddsRenderedMessagesOnTheCreatingDispatcher(int capacity, string expected)
         {
             LogManager.Configuration = XmlLoggingConfiguration.CreateFromXmlString(
-                "<nlog><targets><target name='memory' type='ObservableMemory' layout='${level}:${message}' capacity='"
+                "<nlog><targets><target name='memory' type='ObservableMemory' layout='${threadname}:${message}' capacity='"
                 + capacity + "'/></targets><rules><logger name='*' writeTo='memory'/></rules></nlog>");
             var logs = LogManager.Configuration.FindTargetByName<ObservableMemoryTarget>("memory").Logs;
 
@@ -26,7 +26,7 @@ namespace NLogExtend.Tests
                 {
                     LogManager.GetLogger("test").Info(message);
                 }
-            });
+            }) { Name = "w" };
             thread.Start();
             thread.Join();
             // Nothing is added until this thread's dispatcher runs.
