@@ -31,7 +31,7 @@ namespace NLogExtend
             // the dispatcher, keeping them off logging threads.
             var message = Layout.Render(logEvent);
             dispatcher.BeginInvoke(
-                System.Windows.Threading.DispatcherPriority.Normal,
+                DispatcherPriority.Normal,
                 new System.Action(() =>
                 {
                     this.Logs.Add(message);
